@@ -15,7 +15,7 @@ namespace ValraRix
 		
 		//13feb2020
 		//Constante para llamar al servicio rest
-		const string URL = "http://192.168.10.209:5001/api/otc";
+		static readonly string URL = Environment.GetEnvironmentVariable("OTC_URL") ?? "http://192.168.10.209:5001/api/otc";
 
 		private string myStringOTC;
         public string MyStringOTC
@@ -124,7 +124,7 @@ namespace ValraRix
 			else
 			{
 				//Toma los datos del SO
-				return (RecuperaOTC_local());
+				return (MyStringOTC = RecuperaOTC_local());
 			}
 
 

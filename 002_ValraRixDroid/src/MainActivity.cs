@@ -1,0 +1,18 @@
+using Acr.UserDialogs;
+using Android.App;
+using Android.OS;
+
+namespace ValraRix.Droid
+{
+	[Activity(Label = "Código de Acceso", MainLauncher = true)]
+	public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
+	{
+		protected override void OnCreate(Bundle savedInstanceState)
+		{
+			base.OnCreate(savedInstanceState);
+			global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
+			UserDialogs.Init(this);
+			LoadApplication(new App());
+		}
+	}
+}

@@ -1,0 +1,26 @@
+// Stand-in del dispositivo Android: crea la actividad MainLauncher, llama a su OnCreate sin estado guardado, como lo hace Android, y sigue corriendo.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+
+namespace AndroidDevice
+{
+	public static class Device
+	{
+		public static void Main()
+		{
+			Start();
+			Thread.Sleep(Timeout.Infinite);
+		}
+
+		public static void Start()
+		{
+			Type type = typeof(ValraRix.Droid.MainActivity).Assembly.GetTypes()
+				.Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+			var activity = (Activity)Activator.CreateInstance(type);
+			typeof(Activity).GetMethod("OnCreate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(activity, new object[] { null });
+		}
+	}
+}
