@@ -6,10 +6,7 @@ namespace Acr.UserDialogs
 {
 	public enum MaskType
 	{
-		Black,
-		Gradient,
-		Clear,
-		None
+		Gradient
 	}
 
 	public interface IProgressDialog : IDisposable

@@ -30,7 +30,7 @@ namespace Xamarin.Forms
 			public bool IsInvokeRequired => false;
 			public void BeginInvokeOnMainThread(Action action) => action();
 			public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-			public string RuntimePlatform => Device.Android;
+			public string RuntimePlatform => throw new NotSupportedException();
 
 			// Tamaños con nombre de Android, en puntos.
 			public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
