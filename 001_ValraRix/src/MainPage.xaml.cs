@@ -68,7 +68,7 @@ namespace ValraRix
             System.Timers.Timer timer = new System.Timers.Timer(TimeSpan.FromSeconds(10).TotalMilliseconds);
             timer.Elapsed += (object sender, ElapsedEventArgs e) =>
             {
-                RecuperaOTCAsync();
+                Device.BeginInvokeOnMainThread(() => RecuperaOTCAsync());
             };
             timer.Start();
             ///---------------------------------
@@ -373,7 +373,6 @@ namespace ValraRix
 					catch
 					{
 						response = "ERROR";
-						return response;
 					}
 				}
 				return response = "ERROR";
@@ -383,6 +382,10 @@ namespace ValraRix
 				System.Console.WriteLine(ex.Message);
 				return response = "ERROR";
 			}		
+			finally
+			{
+				client.Dispose();
+			}
 		}
 		#endregion
 	}

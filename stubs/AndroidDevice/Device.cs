@@ -1,9 +1,9 @@
-// Stand-in del dispositivo Android: crea la actividad MainLauncher, llama a su OnCreate sin estado guardado, como lo hace Android, y sigue corriendo.
+// Stand-in del dispositivo Android: crea la actividad MainLauncher, llama a su OnCreate sin estado guardado en el hilo de interfaz, como lo hace Android, y sigue corriendo ese hilo.
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Android.App;
+using Android.OS;
 
 namespace AndroidDevice
 {
@@ -11,8 +11,9 @@ namespace AndroidDevice
 	{
 		public static void Main()
 		{
+			Looper.PrepareMainLooper();
 			Start();
-			Thread.Sleep(Timeout.Infinite);
+			Looper.Loop();
 		}
 
 		public static void Start()

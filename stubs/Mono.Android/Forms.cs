@@ -26,9 +26,15 @@ namespace Xamarin.Forms
 
 		class PlatformServices : IPlatformServices
 		{
-			// Sin hilo de interfaz: lo del hilo principal se ejecuta en seguida.
-			public bool IsInvokeRequired => false;
-			public void BeginInvokeOnMainThread(Action action) => action();
+			// Lo del hilo principal va al Looper principal; sin él (fuera del dispositivo) se ejecuta en seguida.
+			public bool IsInvokeRequired => Looper.MainLooper?.IsCurrentThread == false;
+			public void BeginInvokeOnMainThread(Action action)
+			{
+				if (Looper.MainLooper == null)
+					action();
+				else
+					Looper.MainLooper.Post(_ => action(), null);
+			}
 			public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 			public string RuntimePlatform => throw new NotSupportedException();
 
