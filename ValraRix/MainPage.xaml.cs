@@ -1,5 +1,4 @@
 using System;
-using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Timers;
@@ -82,15 +81,11 @@ namespace ValraRix
 			if (Xamarin.Essentials.Connectivity.NetworkAccess == NetworkAccess.Internet)
 			{
 				//Retornará el valor encontrado en la página web 
-				string aux2 = "";
-				string aux = (await RecuperaOTC_server());
-				
-				
-				aux2 = aux.ToString();
+				string codigo = await RecuperaOTC_server();
 				string anterior = MyStringOTC; // 02/10/2019
-				MyStringOTC = aux2.ToString();
+				MyStringOTC = codigo;
 				// 02/10/2019
-				if (anterior != MyStringOTC.ToString())
+				if (anterior != MyStringOTC)
 				{
 					intContador = 1;
 				}
@@ -103,9 +98,8 @@ namespace ValraRix
 				// 02/10/2019
 				//Generar un loading ya que va a dar un cambio en la pantalla y el timer que tengo no lo acpeta
 				if (intContador == 1) {
-					var x = Acr.UserDialogs.UserDialogs.Instance;
-					Title = aux = "Obteniendo código...";
-					using (var dialog = x.Progress(aux, null, null, true, Acr.UserDialogs.MaskType.Gradient))
+					Title = "Obteniendo código...";
+					using (var dialog = Acr.UserDialogs.UserDialogs.Instance.Progress(Title, null, null, true, Acr.UserDialogs.MaskType.Gradient))
 					{
 					
 						await Task.Delay(500);
@@ -117,7 +111,7 @@ namespace ValraRix
 					}
 					intContador = 0;
 				}
-				return (aux2.ToString());
+				return codigo;
 
 
 			}
@@ -168,11 +162,10 @@ namespace ValraRix
 			{ D1 = 0; D2 = dias; }
 			else
 			{
-				int unidad = 0, decena = 0, division;
+				int unidad = 0, decena = 0;
 				while (dias >= 10)
 				{
-					division = dias / 10; // 19/ 10 = 1
-					decena = division;  // 1
+					decena = dias / 10; // 19/ 10 = 1
 					unidad = dias % 10; //19 % 10= 9
 					dias = decena + unidad;
 				}
@@ -334,7 +327,7 @@ namespace ValraRix
 			else
 			{
 				
-				aux = service.ToString().Substring(15,6);
+				aux = service.Substring(15,6);
 			}
 
 
@@ -363,7 +356,7 @@ namespace ValraRix
 					try
 					{
 						HttpResponseMessage response1 = await client.GetAsync(URL);
-						if (response1.IsSuccessStatusCode == true)
+						if (response1.IsSuccessStatusCode)
 						{
 							Contador = 4;
 							response = await response1.Content.ReadAsStringAsync();
