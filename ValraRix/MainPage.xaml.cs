@@ -136,8 +136,8 @@ namespace ValraRix
 			mytimenow = TimeZoneInfo.ConvertTimeToUtc(mytimenow);
 			mytimenow = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(mytimenow, "America/Guayaquil");
 			MyStringFecha = mytimenow.ToString("u");
-			int p2 = mytimenow.Minute;
-			int p1 = mytimenow.Hour;
+			int minutos = mytimenow.Minute;
+			int horas = mytimenow.Hour;
 			int dias = mytimenow.Day;
 
 			//fecha
@@ -171,12 +171,12 @@ namespace ValraRix
 				}
 			}
 			//Los valores de D1 y D2 son los correspondientes a los minutos
-			if (p2 < 10)
-			{ D2 = 0; D1 = p2; }
+			if (minutos < 10)
+			{ D2 = 0; D1 = minutos; }
 			else
 			{
-				D2 = p2 / 10;
-				D1 = p2 % 10;
+				D2 = minutos / 10;
+				D1 = minutos % 10;
 			}
 
 			if (dias < 10)
@@ -187,13 +187,13 @@ namespace ValraRix
 				D4 = dias % 10;
 			}
 
-            if (p1 < 10)
-            { H3 = p2; H4 = p1 + p2; }
+            if (horas < 10)
+            { H3 = minutos; H4 = horas + minutos; }
             else
             {
                 //07 p(19-18)
-                H3 = (p1 / 10) + p2;
-                H4 = (p1 % 10) + p2;
+                H3 = (horas / 10) + minutos;
+                H4 = (horas % 10) + minutos;
             }
 
             
@@ -219,26 +219,26 @@ namespace ValraRix
             H4 = (H4 * Des_Min_U) + In_Min_U;
 
             //Metodo del argoritmo para reducir
-            int Res_P2;
-            if (p2 % 2 == 0)
+            int Res_Minutos;
+            if (minutos % 2 == 0)
             {
-                Res_P2 = 1;
+                Res_Minutos = 1;
             }
             else
             {
-                Res_P2 = 2;
+                Res_Minutos = 2;
             }
 
             // Casos donde son iguales los dígitos del día
              if (D3==D4)
             {
-                if (Res_P2==1)
+                if (Res_Minutos==1)
                 {
-                    D3 = D3 * p2;
+                    D3 = D3 * minutos;
                 }
                 else
                 {
-                    D4 = D4 * p2;
+                    D4 = D4 * minutos;
                 }
             }
 
@@ -355,11 +355,11 @@ namespace ValraRix
 					Contador++;
 					try
 					{
-						HttpResponseMessage response1 = await client.GetAsync(URL);
-						if (response1.IsSuccessStatusCode)
+						HttpResponseMessage responseMessage = await client.GetAsync(URL);
+						if (responseMessage.IsSuccessStatusCode)
 						{
 							Contador = 4;
-							response = await response1.Content.ReadAsStringAsync();
+							response = await responseMessage.Content.ReadAsStringAsync();
 							return response;
 						}
 					}
